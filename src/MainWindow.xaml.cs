@@ -1071,8 +1071,8 @@ namespace WpfLindenmayerSystemCS
 
             X = 0;
             Y = 0;
-            // The scan runs in row-major order. X and Y keep the larger index of the last nonzero
-            // cell met in each matrix, and that index sets the trimmed size below.
+            // X and Y keep the largest index of any nonzero cell in each matrix, and that index
+            // sets the trimmed size below.
             for (int i = 0; i <= 2; i++)
             {
                 for (int ii = 0; ii <= 2; ii++)
@@ -1082,11 +1082,11 @@ namespace WpfLindenmayerSystemCS
                     // entries, 0 draws black and 1 draws white.
                     if (M[i, ii] != 0)
                     {
-                        X = Math.Max(i, ii);
+                        X = Math.Max(X, Math.Max(i, ii));
                     }
                     if (N[i, ii] != 0)
                     {
-                        Y = Math.Max(i, ii);
+                        Y = Math.Max(Y, Math.Max(i, ii));
                     }
                 }
             }
@@ -1151,8 +1151,8 @@ namespace WpfLindenmayerSystemCS
 
         /// <summary>
         /// Diffusion-limited aggregation on a grid of (width+1) x (height+1), seeded with the
-        /// single cell [0, 100]. Walkers step randomly until they touch an occupied cell and then
-        /// stick with the chance given by the stickiness value.
+        /// single cell [0, height / 2]. Walkers step randomly until they touch an occupied cell
+        /// and then stick with the chance given by the stickiness value.
         /// </summary>
         private void btnDLASimulation_Click(object sender, RoutedEventArgs e)
         {
@@ -1165,7 +1165,7 @@ namespace WpfLindenmayerSystemCS
             int CNturnY = 0;
             CNturnX = Convert.ToInt32(j / 2);
             CNturnY = Convert.ToInt32(J / 2);
-            A[0, 100] = 1;
+            A[0, CNturnY] = 1;
             int I = 0;
             int M = int.Parse(txtDLANumberOfPointsBeingPlaced.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             pgbDLAsimulation.Maximum = M;
@@ -1488,9 +1488,9 @@ namespace WpfLindenmayerSystemCS
                 for (int ii = 0; ii <= Height - 1; ii++)
                 {
                     int C = IntegerArray[i, ii];
-                    PixelArray.Add(ColorList[C].R); // B
+                    PixelArray.Add(ColorList[C].B); // B
                     PixelArray.Add(ColorList[C].G); // G
-                    PixelArray.Add(ColorList[C].B); // R
+                    PixelArray.Add(ColorList[C].R); // R
                     // Alpha is always 255. Pbgra32 stores premultiplied colour, so with full alpha
                     // the colour bytes go in unchanged.
                     PixelArray.Add(255);
