@@ -748,8 +748,7 @@ namespace WpfLindenmayerSystemCS
             LindemayaerCanvas.Children.Clear();
             LindemayerSystem Lind = new LindemayerSystem(txtRules.Text);
             Lind.Axiom = txtAxiom.Text;
-            // The angle is parsed in the current culture, unlike the set bounds.
-            Lind.Angle = double.Parse(txtAngle.Text);
+            Lind.Angle = double.Parse(txtAngle.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             Lind.LineLength = Convert.ToInt32(txtLineLength.Text);
             Lind.Generations = Convert.ToInt32(txtIterations.Text);
             Lind.SetExchangeAxioms(txtExchangeRules.Text);
@@ -1180,16 +1179,15 @@ namespace WpfLindenmayerSystemCS
             {
                 Point CurrentPoint = new Point();
                 CurrentPoint = GenerateStartPoint(j, J);
-                // Every walker starts at (width / 2, width − 1).
-                x = j / 2;
-                y = j - 1;
+                x = (int)CurrentPoint.X;
+                y = (int)CurrentPoint.Y;
                 Bol = false;
                 while (Bol == false)
                 {
                     Point NewPoint = new Point();
-                    // With these arguments MoveToNeighbor wraps x within 0..height−1 and y within
-                    // 0..width−1.
-                    NewPoint = MoveToNeighbor(new Point(x, y), j, J);
+                    // With these arguments MoveToNeighbor wraps x within 0..width−1 and y within
+                    // 0..height−1.
+                    NewPoint = MoveToNeighbor(new Point(x, y), J, j);
                     x = (int)NewPoint.X;
                     y = (int)NewPoint.Y;
                     //# Only continue if the point is not already populated
@@ -1523,7 +1521,7 @@ namespace WpfLindenmayerSystemCS
                 for (int ii = 0; ii <= IntegerArray.GetLength(0) - 1; ii++)
                 {
                     int C = 0;
-                    C = (int)IntegerArray[i, ii];
+                    C = (int)IntegerArray[ii, i];
                     B = UniqueColorList[C].B;
                     G = UniqueColorList[C].G;
                     R = UniqueColorList[C].R;
