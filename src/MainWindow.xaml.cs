@@ -23,7 +23,7 @@ namespace WpfLindenmayerSystemCS
             InitializeComponent();
         }
 
-        private int BoolMandelbrotSet = 0;
+        private int SelectedSet = 0;
         private Point StartPoint = new Point();
         private Point EndPoint = new Point();
         private ArrayList L = new ArrayList();
@@ -83,7 +83,7 @@ namespace WpfLindenmayerSystemCS
                 // The index doubles as the set selector in DrawMAndelbrotJuliaSet, so the order of
                 // names added in Window_Loaded must stay 0 Mandelbrot, 1 Julia, 2 Newton, 3
                 // Burning ship, 4 Nova.
-                BoolMandelbrotSet = cmbSelectSet.SelectedIndex;
+                SelectedSet = cmbSelectSet.SelectedIndex;
             }
         }
 
@@ -112,7 +112,7 @@ namespace WpfLindenmayerSystemCS
             xmax = double.Parse(txtXmax.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             ymin = double.Parse(txtYmin.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             ymax = double.Parse(txtYmax.Text.Replace(",", "."), CultureInfo.InvariantCulture);
-            if (BoolMandelbrotSet == 0)
+            if (SelectedSet == 0)
             {
                 /// BEGIN code for Mandelbrot Set BEGIN
                 int r = 0;
@@ -174,7 +174,7 @@ namespace WpfLindenmayerSystemCS
                 MandelbrotCanvas.Background = br;
                 /// END code for Mandelbrot Set END
             }
-            else if (BoolMandelbrotSet == 1)
+            else if (SelectedSet == 1)
             {
                 /// BEGIN code for Julia Set BEGIN
                 System.Numerics.Complex CSet = new System.Numerics.Complex();
@@ -227,7 +227,7 @@ namespace WpfLindenmayerSystemCS
                 MandelbrotCanvas.Background = br;
                 /// END code for Julia Set End
             }
-            else if (BoolMandelbrotSet == 2)
+            else if (SelectedSet == 2)
             {
                 /// BEGIN code for Newton Set BEGIN
                 int c = 0;
@@ -288,7 +288,7 @@ namespace WpfLindenmayerSystemCS
                 MandelbrotCanvas.Background = br;
                 /// END code for Newton Set END
             }
-            else if (BoolMandelbrotSet == 3)
+            else if (SelectedSet == 3)
             {
                 /// BEGIN code for BurningShip BEGIN
                 int r = 0;
@@ -341,7 +341,7 @@ namespace WpfLindenmayerSystemCS
                 MandelbrotCanvas.Background = br;
                 /// END code for BurningShip END
             }
-            else if (BoolMandelbrotSet == 4)
+            else if (SelectedSet == 4)
             {
                 /// BEGIN code for Nova Fractal BEGIN
                 int c, R, C, MaxIt;
@@ -765,17 +765,16 @@ namespace WpfLindenmayerSystemCS
         }
 
         /// <summary>
-        /// Fits the lines into 90% of S while keeping their aspect ratio. Here ymax tracks the
-        /// smallest Y and ymin the largest. The Line objects are shifted and scaled in place, so
-        /// the returned list holds the same instances.
+        /// Fits the lines into 90% of S while keeping their aspect ratio. The Line objects are
+        /// shifted and scaled in place, so the returned list holds the same instances.
         /// </summary>
         private List<Line> ScaleAllLines(List<Line> InputLines, Size S)
         {
             double xmin, xmax, ymin, ymax = 0;
             xmin = double.MaxValue;
-            ymax = double.MaxValue;
+            ymin = double.MaxValue;
             xmax = double.MinValue;
-            ymin = double.MinValue;
+            ymax = double.MinValue;
             foreach (Line item in InputLines)
             {
                 if (item.X1 < item.X2)
@@ -802,24 +801,24 @@ namespace WpfLindenmayerSystemCS
                 }
                 if (item.Y1 < item.Y2)
                 {
-                    if (item.Y1 < ymax)
+                    if (item.Y1 < ymin)
                     {
-                        ymax = item.Y1;
+                        ymin = item.Y1;
                     }
-                    if (item.Y2 > ymin)
+                    if (item.Y2 > ymax)
                     {
-                        ymin = item.Y2;
+                        ymax = item.Y2;
                     }
                 }
                 else
                 {
-                    if (item.Y2 < ymax)
+                    if (item.Y2 < ymin)
                     {
-                        ymax = item.Y2;
+                        ymin = item.Y2;
                     }
-                    if (item.Y1 > ymin)
+                    if (item.Y1 > ymax)
                     {
-                        ymin = item.Y1;
+                        ymax = item.Y1;
                     }
                 }
             }
@@ -829,7 +828,7 @@ namespace WpfLindenmayerSystemCS
             // Dividing by 0.9 reserves a 10% margin. Example: an 810-unit span on a 600 canvas
             // gives 900 and a scale of 0.667.
             DeltaX = (xmax - xmin) / 0.9;
-            DeltaY = (ymin - ymax) / 0.9;
+            DeltaY = (ymax - ymin) / 0.9;
             double NewScaleX = 0;
             double NewScaleY = 0;
             NewScaleX = S.Width / DeltaX;
@@ -851,9 +850,9 @@ namespace WpfLindenmayerSystemCS
                 // The shift puts the minimum at 10 units before scaling, so the left and top
                 // margin is 10·MyScale pixels.
                 MyLine.X1 -= (xmin - 10);
-                MyLine.Y1 -= (ymax - 10);
+                MyLine.Y1 -= (ymin - 10);
                 MyLine.X2 -= (xmin - 10);
-                MyLine.Y2 -= (ymax - 10);
+                MyLine.Y2 -= (ymin - 10);
                 MyLine.X1 *= MyScale;
                 MyLine.Y1 *= MyScale;
                 MyLine.X2 *= MyScale;
@@ -867,8 +866,8 @@ namespace WpfLindenmayerSystemCS
         {
 
             // Peano Curve   
-            string Dragon = ("X,90,3,10,X=XFYFX+F+YFXFY-F-XFYFX" + Environment.NewLine + "Y=YFXFY-F-XFYFX+F+YFXFY,,Peano Curve");
-            Listing.Add(Dragon);
+            string Peano = ("X,90,3,10,X=XFYFX+F+YFXFY-F-XFYFX" + Environment.NewLine + "Y=YFXFY-F-XFYFX+F+YFXFY,,Peano Curve");
+            Listing.Add(Peano);
 
             // Hilbert's Curve 
             string Hilbert = "L,90,5,10,L=+RF-LFL-FR+" + Environment.NewLine + "R=-LF+RFR+FL-,,Hilbert Curve";
@@ -1021,7 +1020,7 @@ namespace WpfLindenmayerSystemCS
 
         private void cmbStoredLsystemFrectals_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            FillListBox(Listing[cmbStoredLsystemFrectals.SelectedIndex]);
+            FillLindemayerFields(Listing[cmbStoredLsystemFrectals.SelectedIndex]);
         }
 
         /// <summary>
@@ -1029,7 +1028,7 @@ namespace WpfLindenmayerSystemCS
         /// name, separated by commas. Lines within the rule fields are separated by newlines, so no
         /// field may itself contain a comma.
         /// </summary>
-        private void FillListBox(string str)
+        private void FillLindemayerFields(string str)
         {
             string[] Results = str.Split(new string[] { "," }, StringSplitOptions.None);
             txtRules.Text = Results[4];
@@ -1510,18 +1509,18 @@ namespace WpfLindenmayerSystemCS
         /// used as an index, so entries must be whole numbers from 0 to 897. The Width and Height
         /// arguments are not read; the sizes come from the array itself.
         /// </summary>
-        private System.Windows.Media.Imaging.BitmapSource CreateBitmap(double[,] IntegerArray, int Width, int Height)
+        private System.Windows.Media.Imaging.BitmapSource CreateBitmap(double[,] DoubleArray, int Width, int Height)
         {
             List<byte> PixelArray = new List<byte>();
             int B = 255;
             int G = 65280;
             int R = 16711680;
-            for (int i = 0; i <= IntegerArray.GetLength(1) - 1; i++)
+            for (int i = 0; i <= DoubleArray.GetLength(1) - 1; i++)
             {
-                for (int ii = 0; ii <= IntegerArray.GetLength(0) - 1; ii++)
+                for (int ii = 0; ii <= DoubleArray.GetLength(0) - 1; ii++)
                 {
                     int C = 0;
-                    C = (int)IntegerArray[ii, i];
+                    C = (int)DoubleArray[ii, i];
                     B = UniqueColorList[C].B;
                     G = UniqueColorList[C].G;
                     R = UniqueColorList[C].R;
@@ -1540,8 +1539,8 @@ namespace WpfLindenmayerSystemCS
             // shorter. This skips the extra row and column that Kronecker and the DLA grid
             // allocate. Example: for a 10x10 array the image is 9x9 with a 40-byte stride, which
             // needs 360 of the 400 bytes supplied.
-            int stride = Bytesperpixel * IntegerArray.GetLength(0);
-            return System.Windows.Media.Imaging.BitmapSource.Create(IntegerArray.GetLength(0) - 1, IntegerArray.GetLength(1) - 1, dpiX, dpiY, format, null, PixelArray.ToArray(), stride);
+            int stride = Bytesperpixel * DoubleArray.GetLength(0);
+            return System.Windows.Media.Imaging.BitmapSource.Create(DoubleArray.GetLength(0) - 1, DoubleArray.GetLength(1) - 1, dpiX, dpiY, format, null, PixelArray.ToArray(), stride);
         }
 
         /// <summary>
