@@ -60,11 +60,9 @@ namespace WpfLindenmayerSystemCS
 
         public LindemayerSystem(string Input)
         {
-            String[] sep = null;
-
             // Every line must be a rule, including an empty one left by a trailing newline, or the
             // constructor throws. Only Environment.NewLine separates lines.
-            sep = Input.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            String[] sep = Input.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
 
             //Color Black
@@ -92,10 +90,7 @@ namespace WpfLindenmayerSystemCS
         {
             // Null or empty input keeps the current map.
             if (string.IsNullOrEmpty(Input)) return;
-            String[] sep = null;
-
-
-            sep = Input.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            String[] sep = Input.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             var l1 = new Dictionary<string, string>();
             foreach (var item in sep)
             {
@@ -249,7 +244,7 @@ namespace WpfLindenmayerSystemCS
             P1.Posision = new Point(200, 200);
             P1.CurrentAngle = -90;
             P1.LineLength = LineLength;
-            LindemayerCurrentPoint P2 = new LindemayerCurrentPoint();
+            LindemayerCurrentPoint P2;
             Stack<LindemayerCurrentPoint> Stk = new Stack<LindemayerCurrentPoint>();
             List<Line> Lines = new System.Collections.Generic.List<Line>();
 
@@ -371,8 +366,7 @@ namespace WpfLindenmayerSystemCS
 
 
             Point position = new Point(x, y);
-            LindemayerCurrentPoint L1 = new LindemayerCurrentPoint();
-            L1 = (LindemayerCurrentPoint)L.Clone();
+            LindemayerCurrentPoint L1 = (LindemayerCurrentPoint)L.Clone();
             L1.Posision = position;
             return L1;
         }

@@ -177,8 +177,7 @@ namespace WpfLindenmayerSystemCS
             else if (SelectedSet == 1)
             {
                 /// BEGIN code for Julia Set BEGIN
-                System.Numerics.Complex CSet = new System.Numerics.Complex();
-                CSet = GenerateComplexNumberFromString(txtJuliaEquation.Text);
+                System.Numerics.Complex CSet = GenerateComplexNumberFromString(txtJuliaEquation.Text);
                 int r = 0;
                 int c = 0;
                 int R, C, MaxIt;
@@ -193,8 +192,6 @@ namespace WpfLindenmayerSystemCS
                 double r0, x_old, y_old, Cx, Cy;
                 double dx, dy, x0, y0 = 0;
                 r0 = 0;
-                Cx = 0;
-                Cy = 0;
                 Cx = CSet.Real;
                 Cy = CSet.Imaginary;
                 dx = (xmax - xmin) / (R - 1);
@@ -250,16 +247,14 @@ namespace WpfLindenmayerSystemCS
                         double x0 = xmin + c * dx;
                         double y0 = ymin + r * dy;
                         Complex CSet = new Complex(x0, y0);
-                        bool CalcBol = false;
-                        CalcBol = true;
+                        bool CalcBol = true;
                         while (CalcBol)
                         {
                             // Newton step for z³ − 1 using the numeric derivative below. It stops
                             // when a step moves less than 1e-5 or after more than MaxIt steps.
                             CNew = CSet - (NewtonFractalFuntion(CSet) / DerivateNewtonFractalFuntion(CSet));
                             k += 1;
-                            double d = 0;
-                            d = (double)Complex.Abs(CNew - CSet);
+                            double d = Complex.Abs(CNew - CSet);
                             if (d < 0.00001)
                             {
                                 // On convergence the colour comes from the phase of the root, not
@@ -352,9 +347,7 @@ namespace WpfLindenmayerSystemCS
                 double x0, y, dx, dy = 0;
                 dx = (xmax - xmin) / (R - 1);
                 dy = (ymax - ymin) / (C - 1);
-                // Cj is declared dynamic but holds a Complex, so the arithmetic below resolves to
-                // Complex operators at run time.
-                dynamic Z0 = new Complex(), Z = new Complex(), Cj = new Complex();
+                Complex Z0 = new Complex(), Z = new Complex(), Cj = new Complex();
                 Complex V = new Complex();
                 int k = 0;
                 Cj = GenerateComplexNumberFromString(txtJuliaEquation.Text);
@@ -393,9 +386,7 @@ namespace WpfLindenmayerSystemCS
 
         private Complex NewtonFractalFuntion(Complex CC)
         {
-            Complex NewtonResult = new Complex();
-            NewtonResult = Complex.Pow(CC, 3) - 1;
-            return NewtonResult;
+            return Complex.Pow(CC, 3) - 1;
         }
 
         private Complex DerivateNewtonFractalFuntion(Complex CC)
@@ -404,9 +395,7 @@ namespace WpfLindenmayerSystemCS
             // the result approximates the true derivative 3z². Near z = 0 the derivative tends to
             // zero and the Newton step grows very large.
             Complex DerivateNewtonAproxinator = new Complex(Math.Pow(10, -10), Math.Pow(10, -10));
-            Complex DerivateNewton = new Complex();
-            DerivateNewton = (NewtonFractalFuntion(CC + DerivateNewtonAproxinator) - NewtonFractalFuntion(CC)) / DerivateNewtonAproxinator;
-            return DerivateNewton;
+            return (NewtonFractalFuntion(CC + DerivateNewtonAproxinator) - NewtonFractalFuntion(CC)) / DerivateNewtonAproxinator;
         }
 
         private void btnZoomOut_Click(object sender, RoutedEventArgs e)
@@ -692,10 +681,7 @@ namespace WpfLindenmayerSystemCS
             double A = 0;
             double Px = 0;
             K = 20000;
-            X = 0;
-            Y = 0;
-            System.Windows.Media.Brush MyBrush = null;
-            MyBrush = System.Windows.Media.Brushes.Green;
+            System.Windows.Media.Brush MyBrush = System.Windows.Media.Brushes.Green;
             // The inclusive bound plots K + 1 = 20001 points, starting from the origin.
             for (int I = 0; I <= K; I++)
             {
@@ -753,8 +739,7 @@ namespace WpfLindenmayerSystemCS
             Lind.Generations = Convert.ToInt32(txtIterations.Text);
             Lind.SetExchangeAxioms(txtExchangeRules.Text);
             Lind.CurrentPoint = new Point(400, 10);
-            List<Line> Lines = new List<Line>();
-            Lines = Lind.GetDrawingLines();
+            List<Line> Lines = Lind.GetDrawingLines();
             // Size takes width first. Passing Height then Width works because the canvas is
             // square.
             Lines = ScaleAllLines(Lines, new Size(LindemayaerCanvas.Height, LindemayaerCanvas.Width));
@@ -834,7 +819,7 @@ namespace WpfLindenmayerSystemCS
             NewScaleX = S.Width / DeltaX;
             NewScaleY = S.Height / DeltaY;
             // The smaller of the two scales is used so both extents fit.
-            if (S.Width / DeltaX > S.Height / DeltaY)
+            if (NewScaleX > NewScaleY)
             {
                 MyScale = NewScaleY;
             }
@@ -845,8 +830,7 @@ namespace WpfLindenmayerSystemCS
             List<Line> OutputList = new List<Line>();
             foreach (Line item in InputLines)
             {
-                Line MyLine = new Line();
-                MyLine = item;
+                Line MyLine = item;
                 // The shift puts the minimum at 10 units before scaling, so the left and top
                 // margin is 10·MyScale pixels.
                 MyLine.X1 -= (xmin - 10);
@@ -1066,9 +1050,6 @@ namespace WpfLindenmayerSystemCS
             N[2, 2] = Convert.ToDouble(txtB22.Text);
             int X = 0;
             int Y = 0;
-
-            X = 0;
-            Y = 0;
             // X and Y keep the largest index of any nonzero cell in each matrix, and that index
             // sets the trimmed size below.
             for (int i = 0; i <= 2; i++)
@@ -1159,11 +1140,8 @@ namespace WpfLindenmayerSystemCS
             j = int.Parse(txtDLAWidth.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             J = int.Parse(txtDLAHeight.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             double[,] A = new double[j + 1, J + 1];
-            int CNturnX = 0;
-            int CNturnY = 0;
-            CNturnX = Convert.ToInt32(j / 2);
-            CNturnY = Convert.ToInt32(J / 2);
-            A[0, CNturnY] = 1;
+            int CenterY = J / 2;
+            A[0, CenterY] = 1;
             int I = 0;
             int M = int.Parse(txtDLANumberOfPointsBeingPlaced.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             pgbDLAsimulation.Maximum = M;
@@ -1176,17 +1154,15 @@ namespace WpfLindenmayerSystemCS
             ImageBrush br = new ImageBrush();
             while (I < M)
             {
-                Point CurrentPoint = new Point();
-                CurrentPoint = GenerateStartPoint(j, J);
+                Point CurrentPoint = GenerateStartPoint(j, J);
                 x = (int)CurrentPoint.X;
                 y = (int)CurrentPoint.Y;
                 Bol = false;
                 while (Bol == false)
                 {
-                    Point NewPoint = new Point();
                     // With these arguments MoveToNeighbor wraps x within 0..width−1 and y within
                     // 0..height−1.
-                    NewPoint = MoveToNeighbor(new Point(x, y), J, j);
+                    Point NewPoint = MoveToNeighbor(new Point(x, y), J, j);
                     x = (int)NewPoint.X;
                     y = (int)NewPoint.Y;
                     //# Only continue if the point is not already populated
@@ -1202,8 +1178,7 @@ namespace WpfLindenmayerSystemCS
                                 if (z < 1)
                                 {
                                     ///# z = 1: maximum stickiness
-                                    double X = 0;
-                                    X = Rand.NextDouble();
+                                    double X = Rand.NextDouble();
                                     //# Create a random number
                                     if (X > 1 - z)
                                     {
@@ -1255,13 +1230,11 @@ namespace WpfLindenmayerSystemCS
         /// </summary>
         private Point GenerateStartPoint(int width, int height)
         {
-            int X = 0;
             int Y = 0;
             int Z = 0;
             // Random.Next excludes its upper bound, so the side is 1..4 and the offsets are
             // 0..size−2.
-            X = Rand.Next(1, 5);
-            switch (X)
+            switch (Rand.Next(1, 5))
             {
                 case 1:
                     Y = 0;
@@ -1289,14 +1262,8 @@ namespace WpfLindenmayerSystemCS
         /// <remarks>if point is at edge of viewing area will warp around</remarks>
         private Point MoveToNeighbor(Point CurrentPoint, int height, int width)
         {
-            int X = 0;
-            int Y = 0;
-            int w = 0;
-            int h = 0;
-            X = (int)CurrentPoint.X;
-            Y = (int)CurrentPoint.Y;
-            w = width;
-            h = height;
+            int X = (int)CurrentPoint.X;
+            int Y = (int)CurrentPoint.Y;
             // Random.Next(1, 9) picks one of the eight directions 1..8. Each step that leaves the
             // grid wraps to the opposite side.
             switch (Rand.Next(1, 9))
@@ -1304,7 +1271,7 @@ namespace WpfLindenmayerSystemCS
                 case 1:
                     if (X == 0)
                     {
-                        X = w - 1;
+                        X = width - 1;
                     }
                     else
                     {
@@ -1314,7 +1281,7 @@ namespace WpfLindenmayerSystemCS
                 case 2:
                     if (X == 0)
                     {
-                        X = w - 1;
+                        X = width - 1;
                     }
                     else
                     {
@@ -1322,7 +1289,7 @@ namespace WpfLindenmayerSystemCS
                     }
                     if (Y == 0)
                     {
-                        Y = h - 1;
+                        Y = height - 1;
                     }
                     else
                     {
@@ -1332,7 +1299,7 @@ namespace WpfLindenmayerSystemCS
                 case 3:
                     if (Y == 0)
                     {
-                        Y = h - 1;
+                        Y = height - 1;
                     }
                     else
                     {
@@ -1340,7 +1307,7 @@ namespace WpfLindenmayerSystemCS
                     }
                     break;
                 case 4:
-                    if (X == w - 1)
+                    if (X == width - 1)
                     {
                         X = 0;
                     }
@@ -1350,7 +1317,7 @@ namespace WpfLindenmayerSystemCS
                     }
                     break;
                 case 5:
-                    if (X == w - 1)
+                    if (X == width - 1)
                     {
                         X = 0;
                     }
@@ -1358,7 +1325,7 @@ namespace WpfLindenmayerSystemCS
                     {
                         X += 1;
                     }
-                    if (Y == h - 1)
+                    if (Y == height - 1)
                     {
                         Y = 0;
                     }
@@ -1368,7 +1335,7 @@ namespace WpfLindenmayerSystemCS
                     }
                     break;
                 case 6:
-                    if (Y == h - 1)
+                    if (Y == height - 1)
                     {
                         Y = 0;
                     }
@@ -1378,7 +1345,7 @@ namespace WpfLindenmayerSystemCS
                     }
                     break;
                 case 7:
-                    if (X == w - 1)
+                    if (X == width - 1)
                     {
                         X = 0;
                     }
@@ -1388,7 +1355,7 @@ namespace WpfLindenmayerSystemCS
                     }
                     if (Y == 0)
                     {
-                        Y = h - 1;
+                        Y = height - 1;
                     }
                     else
                     {
@@ -1398,13 +1365,13 @@ namespace WpfLindenmayerSystemCS
                 case 8:
                     if (X == 0)
                     {
-                        X = w - 1;
+                        X = width - 1;
                     }
                     else
                     {
                         X -= 1;
                     }
-                    if (Y == h - 1)
+                    if (Y == height - 1)
                     {
                         Y = 0;
                     }
@@ -1428,8 +1395,6 @@ namespace WpfLindenmayerSystemCS
             // full turn, as the golden angle of about 137.5°.
             Gold = (Math.Sqrt(5) + 1) / 2;
             SunFlowerCanvas.Children.Clear();
-            double X = 0;
-            double Y = 0;
             int jmax = 3000;
             SunFlowerCanvas.Background = System.Windows.Media.Brushes.SaddleBrown;
             for (int j = 0; j <= jmax; j++)
@@ -1468,7 +1433,7 @@ namespace WpfLindenmayerSystemCS
         /// </summary>
         private System.Windows.Media.Imaging.BitmapSource CreateBitmap(int[,] IntegerArray, int Width, int Height, bool NotDistinctColor)
         {
-            List<Color> ColorList = new List<Color>();
+            List<Color> ColorList;
             if (NotDistinctColor)
             {
                 ColorList = SmoothColorList;
@@ -1499,7 +1464,7 @@ namespace WpfLindenmayerSystemCS
             System.Windows.Media.PixelFormat format = System.Windows.Media.PixelFormats.Pbgra32;
             // Pbgra32 has 32 bits per pixel, so this gives (32 + 7) / 8 = 4 bytes. A 400 pixel row
             // is then 1600 bytes.
-            int Bytesperpixel = (int)Math.Truncate((format.BitsPerPixel + 7) / (double)8);
+            int Bytesperpixel = (format.BitsPerPixel + 7) / 8;
             int stride = Bytesperpixel * Width;
             return System.Windows.Media.Imaging.BitmapSource.Create(Width, Height, dpiX, dpiY, format, null, PixelArray.ToArray(), stride);
         }
@@ -1512,21 +1477,14 @@ namespace WpfLindenmayerSystemCS
         private System.Windows.Media.Imaging.BitmapSource CreateBitmap(double[,] DoubleArray, int Width, int Height)
         {
             List<byte> PixelArray = new List<byte>();
-            int B = 255;
-            int G = 65280;
-            int R = 16711680;
             for (int i = 0; i <= DoubleArray.GetLength(1) - 1; i++)
             {
                 for (int ii = 0; ii <= DoubleArray.GetLength(0) - 1; ii++)
                 {
-                    int C = 0;
-                    C = (int)DoubleArray[ii, i];
-                    B = UniqueColorList[C].B;
-                    G = UniqueColorList[C].G;
-                    R = UniqueColorList[C].R;
-                    PixelArray.Add((byte)B);
-                    PixelArray.Add((byte)G);
-                    PixelArray.Add((byte)R);
+                    int C = (int)DoubleArray[ii, i];
+                    PixelArray.Add(UniqueColorList[C].B);
+                    PixelArray.Add(UniqueColorList[C].G);
+                    PixelArray.Add(UniqueColorList[C].R);
                     PixelArray.Add(255);
                 }
             }
@@ -1534,7 +1492,7 @@ namespace WpfLindenmayerSystemCS
             double dpiX = 96;
             double dpiY = 96;
             System.Windows.Media.PixelFormat format = System.Windows.Media.PixelFormats.Pbgra32;
-            int Bytesperpixel = (int)Math.Truncate((format.BitsPerPixel + 7) / (double)8);
+            int Bytesperpixel = (format.BitsPerPixel + 7) / 8;
             // The stride covers the full first dimension, but the image is one pixel narrower and
             // shorter. This skips the extra row and column that Kronecker and the DLA grid
             // allocate. Example: for a 10x10 array the image is 9x9 with a 40-byte stride, which
@@ -1556,8 +1514,7 @@ namespace WpfLindenmayerSystemCS
             UniqueColorList.Add(Color.FromRgb(255, 255, 255));
             for (int I = 0; I <= 895; I++)
             {
-                Color MyColor = new Color();
-                MyColor = (Color)ColorConverter.ConvertFromString("#" + C.NextColour());
+                Color MyColor = (Color)ColorConverter.ConvertFromString("#" + C.NextColour());
                 UniqueColorList.Add(MyColor);
             }
         }
@@ -1576,9 +1533,6 @@ namespace WpfLindenmayerSystemCS
             string MyString = "((?<Real>(" + Real + "))|(?<Imag>(" + Img + ")))";
             double re = 0;
             double im = 0;
-            re = 0;
-            im = 0;
-            Complex C = new Complex();
             foreach (Match S in System.Text.RegularExpressions.Regex.Matches(input, MyString))
             {
                 if (S.Groups["Real"].Value != string.Empty)
@@ -1588,22 +1542,21 @@ namespace WpfLindenmayerSystemCS
                 if (S.Groups["Imag"].Value != string.Empty)
                 {
                     // A bare i or -i has no digits to parse, so it maps to ±1.
-                    if (S.Groups["Imag"].Value.ToString().Replace(" ", "") == "-i")
+                    if (S.Groups["Imag"].Value.Replace(" ", "") == "-i")
                     {
-                        im = double.Parse("-1", CultureInfo.InvariantCulture);
+                        im = -1;
                     }
-                    else if (S.Groups["Imag"].Value.ToString().Replace(" ", "") == "i")
+                    else if (S.Groups["Imag"].Value.Replace(" ", "") == "i")
                     {
-                        im = double.Parse("1", CultureInfo.InvariantCulture);
+                        im = 1;
                     }
                     else
                     {
-                        im = double.Parse(S.Groups["Imag"].Value.ToString().Replace("i", ""), CultureInfo.InvariantCulture);
+                        im = double.Parse(S.Groups["Imag"].Value.Replace("i", ""), CultureInfo.InvariantCulture);
                     }
                 }
             }
-            C = new Complex(re, im);
-            return C;
+            return new Complex(re, im);
         }
     }
 }
