@@ -1072,13 +1072,16 @@ namespace WpfLindenmayerSystemCS
 
             // A is built from the second grid (N) and B from the first (M). The argument order in
             // the loop below therefore multiplies copies of the second grid by cells of the first.
+            // Both are copied transposed: the grids are entered row by row, but CreateBitmap takes
+            // the first index as x. The product of the transposed grids is the transpose of the
+            // product, so the image shows the grids as they are entered.
             double[,] A = new double[Y + 1, Y + 1];
             double[,] B = new double[X + 1, X + 1];
             for (int i = 0; i <= A.GetLength(0) - 1; i++)
             {
                 for (int ii = 0; ii <= A.GetLength(0) - 1; ii++)
                 {
-                    A[i, ii] = N[i, ii];
+                    A[i, ii] = N[ii, i];
                 }
             }
 
@@ -1086,7 +1089,7 @@ namespace WpfLindenmayerSystemCS
             {
                 for (int ii = 0; ii <= B.GetLength(0) - 1; ii++)
                 {
-                    B[i, ii] = M[i, ii];
+                    B[i, ii] = M[ii, i];
                 }
             }
 
